@@ -184,6 +184,33 @@ namespace pridaLia.iTOrganize {
     private MenuItem menuItem3;
     private MenuItem menuItem19;
 
+    public Form1() {
+      InitializeComponent();
+
+      // One event for each EVENT_TYPES value; UIThread waits on all of them.
+      updateLV = new AutoResetEvent[Enum.GetValues(typeof(EVENT_TYPES)).Length];
+      for(int i = 0; i < updateLV.Length; i++) {
+        updateLV[i] = new AutoResetEvent(false);
+      }
+      dirSelectedItems = new ArrayList();
+      prefoptions = new PrefOptions();
+
+      lvwColumnSorterLib = new ListViewColumnSorter();
+      lvwColumnSorterDir = new ListViewColumnSorter();
+      lvwColumnSorterDirTracks = new ListViewColumnSorter();
+      listViewLibrary.ListViewItemSorter = lvwColumnSorterLib;
+      listViewDir.ListViewItemSorter = lvwColumnSorterDir;
+      listViewDirTracks.ListViewItemSorter = lvwColumnSorterDirTracks;
+
+      // The trial file is kept beside the settings.
+      OrgGlobals.createDirectory(OrgGlobals.programConfigLoc);
+      OrgGlobals.createDirectory(OrgGlobals.iTOrgSystem);
+      path = OrgGlobals.programConfigLoc + "iTOrganize.dat";
+      settings = new Settings(OrgGlobals.programConfig);
+
+      iTOrg = new iTOrganize(updateLV[0], this, new iTunesLibChangedHandler(iTunesLibChangedEventHandler));
+    }
+
     protected override void Dispose(bool disposing) {
       if(disposing && components != null) {
         components.Dispose();
@@ -1047,6 +1074,9 @@ namespace pridaLia.iTOrganize {
     }
 
     private void Form1_Load(object sender, System.EventArgs e) {
+      // Applied after the form has scaled itself to its font, so saved sizes are not scaled again.
+      LoadProgramSettings();
+      windowSettings = new Rectangle(this.DesktopLocation, this.ClientSize);
       string serial = "";
       Shareware sw = new Shareware(EVAL_DAYS, path);
       
@@ -1070,6 +1100,11 @@ namespace pridaLia.iTOrganize {
       singleEventTimer = new System.Threading.Timer(new TimerCallback(singleTimerEvent), null, 100, -1);
     }
     private void iTunesLibChangedEventHandler() {
+      // This comes from the iTunes watch thread, so the question is asked on the form's thread.
+      if(this.InvokeRequired) {
+        this.Invoke(new iTunesLibChangedHandler(iTunesLibChangedEventHandler));
+        return;
+      }
       DialogResult rslt = MessageBox.Show("iTOrganize has detected that the iTunes library changed\r\nReload?",
                                           "iTunes Library Changed",
                                           MessageBoxButtons.YesNo, MessageBoxIcon.Question);
@@ -1821,7 +1856,8 @@ namespace pridaLia.iTOrganize {
       if(str == "")
         return;
       // A drag starts on the first mouse move while the left button is held. The right button is
-      // skipped so the context menu still works.
+      // skipped so the context menu still works. Moves during the drag start no second one.
+      lvTracks_mdown = false;
       listViewDirTracks.DoDragDrop(str, DragDropEffects.Move | DragDropEffects.Copy);
     }
     private void listViewDir_DragDrop(object sender, System.Windows.Forms.DragEventArgs e) {
@@ -1923,7 +1959,7 @@ namespace pridaLia.iTOrganize {
           for(int i = 0; i < listViewDir.Items.Count; i++) {
             // The match is case-insensitive. Selecting the existing row and deselecting all others
             // raises SelectedIndexChanged, which shows that directory's tracks.
-            if(folderBrowserDialog1.SelectedPath.ToLower() == listViewDir.Items[i].Text.ToLower()) {
+            if(folderBrowserDialog1.SelectedPath.Replace('/', '\\').ToLower() == listViewDir.Items[i].Text.Replace('/', '\\').ToLower()) {
               listViewDir.Items[i].Selected = true;
             } else {
               listViewDir.Items[i].Selected = false;

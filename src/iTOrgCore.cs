@@ -3,14 +3,6 @@ using System.Collections;
 
 namespace pridaLia.iTOrganize
 {
-	//Class used when a user wants to stop deleting tracks
-	public class UserStoppedThreadException : ApplicationException
-	{
-		public UserStoppedThreadException()
-		{
-		}
-	}
-
 	/// <summary>
 	/// Holds the collection of directories and their tracks.
 	/// </summary>

@@ -63,6 +63,20 @@ namespace pridaLia.iTOrganize
 			public bool deleted;
 		} //end DBChangedItemStruct
 
+		//constructor, connects to iTunes and starts watching its database
+		public iTunes(Form1.iTunesLibChangedHandler reloadLibNotify)
+		{
+			OnLibraryChanged = reloadLibNotify;
+			dbChanged = new AutoResetEvent(false);
+			iTunesChangedQueue = new Queue();
+			localChangedList = new ArrayList();
+
+			iTunesApp = new iTunesLib.iTunesAppClass();
+			iTunesApp.OnDatabaseChangedEvent += new _IiTunesEvents_OnDatabaseChangedEventEventHandler(DatabaseChangedEventHandler);
+
+			ThreadPool.QueueUserWorkItem(new WaitCallback(iTunesWorkerThread));
+		}//end constructor
+
 		//Closes iTunes correctely releasing it back to the COM interface
 		public void close()
 		{
@@ -71,7 +85,8 @@ namespace pridaLia.iTOrganize
 			{
 				// Releases the runtime callable wrapper so the iTunes process is not held open.
 				// Nulling the field guards against a second release.
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(iTunesApp);
+				if(System.Runtime.InteropServices.Marshal.IsComObject(iTunesApp))
+					System.Runtime.InteropServices.Marshal.ReleaseComObject(iTunesApp);
 
 				iTunesApp = null;
 			}//end if
