@@ -37,7 +37,7 @@ namespace pridaLia.iTOrganize
 			this.btnContinue.DialogResult = System.Windows.Forms.DialogResult.OK;
 			this.btnContinue.Location = new System.Drawing.Point(300, 80);
 			this.btnContinue.Size = new System.Drawing.Size(88, 23);
-			this.btnContinue.Text = "Continue";
+			this.btnContinue.Text = evalDays > 0 ? "Continue" : "Close";
 
 			this.AcceptButton = this.btnContinue;
 			this.ClientSize = new System.Drawing.Size(400, 115);

@@ -1089,7 +1089,9 @@ namespace pridaLia.iTOrganize {
         // The evaluation dialog is shown whenever the program is unregistered. The form closes
         // only when no evaluation days remain.
         if(evalDays <= 0) {
-          this.Close();
+          // Closed once the form is up: Mono cannot close a form while it loads.
+          this.BeginInvoke(new MethodInvoker(this.Close));
+          return;
         }
       }
  
@@ -1764,6 +1766,7 @@ namespace pridaLia.iTOrganize {
         prefoptions.MissingTrackColor = Color.FromArgb(int.Parse(settings.GetValue("Options", "MissingTrackColor")));
         prefoptions.DeadTrackColor = Color.FromArgb(int.Parse(settings.GetValue("Options", "DeadTrackColor")));
         prefoptions.RowIndicatorColor = Color.FromArgb(int.Parse(settings.GetValue("Options", "RowIndicatorColor")));
+        prefoptions.searchFileTypes = settings.GetValue("Options", "SearchFileTypes").Split(';');
 
       } catch(Exception) {
       }
@@ -1820,6 +1823,7 @@ namespace pridaLia.iTOrganize {
         settings.SetValue("Options", "MissingTrackColor", prefoptions.MissingTrackColor.ToArgb().ToString());
         settings.SetValue("Options", "DeadTrackColor", prefoptions.DeadTrackColor.ToArgb().ToString());
         settings.SetValue("Options", "RowIndicatorColor", prefoptions.RowIndicatorColor.ToArgb().ToString());
+        settings.SetValue("Options", "SearchFileTypes", String.Join(";", prefoptions.searchFileTypes));
 
         // Save Settings
         settings.Save();

@@ -22,6 +22,7 @@ namespace pridaLia.iTOrganize.Tests
 		public readonly string Library;
 		public readonly Queue<string> Answers = new Queue<string>();
 		public readonly List<string> Seen = new List<string>();
+		public Action<Form> OnDialog;
 		public Form1 Form;
 		private System.Windows.Forms.Timer answerer = new System.Windows.Forms.Timer();
 
@@ -57,9 +58,9 @@ namespace pridaLia.iTOrganize.Tests
 		/// Starts the program as Main does, continues past the evaluation and waits for the
 		/// library to be loaded.
 		/// </summary>
-		public Program Start(bool waitForLibrary = true)
+		public Program Start(bool waitForLibrary = true, string evaluationButton = "Continue")
 		{
-			Answers.Enqueue("Continue");
+			Answers.Enqueue(evaluationButton);
 			Form = new Form1();
 			Form.Show();
 			if(waitForLibrary)
@@ -132,6 +133,23 @@ namespace pridaLia.iTOrganize.Tests
 			get { return Get<RichTextBox>("rTBHistory").Text; }
 		}
 
+		public System.Drawing.Color HistoryColor(string line)
+		{
+			RichTextBox history = Get<RichTextBox>("rTBHistory");
+			history.Select(history.Text.IndexOf(line), line.Length);
+			return history.SelectionColor;
+		}
+
+		public string Status
+		{
+			get { return Get<StatusBar>("statusBar1").Panels[0].Text; }
+		}
+
+		public string PathOf(string name)
+		{
+			return Path.Combine(Dir, name);
+		}
+
 		//Answers the first open dialog that has the button named first in Answers
 		private void Answer()
 		{
@@ -140,13 +158,15 @@ namespace pridaLia.iTOrganize.Tests
 				if(dialog == Form || !dialog.Visible || Answers.Count == 0)
 					continue;
 
-				Button button = FindButton(dialog, Answers.Peek());
+				Button button = Find<Button>(dialog, delegate(Button b) { return b.Text == Answers.Peek(); });
 				if(button == null)
 					continue;
 
 				FieldInfo text = dialog.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
 				Seen.Add(dialog.Text + ": " + (text != null ? (string)text.GetValue(dialog) : Texts(dialog)));
 				Answers.Dequeue();
+				if(OnDialog != null)
+					OnDialog(dialog);
 				button.PerformClick();
 				return;
 			}
@@ -158,13 +178,13 @@ namespace pridaLia.iTOrganize.Tests
 				yield return f;
 		}
 
-		private static Button FindButton(Control parent, string text)
+		public static T Find<T>(Control parent, Predicate<T> which) where T : Control
 		{
 			foreach(Control c in parent.Controls)
 			{
-				if(c is Button && c.Text == text)
-					return (Button)c;
-				Button inner = FindButton(c, text);
+				if(c is T && which((T)c))
+					return (T)c;
+				T inner = Find<T>(c, which);
 				if(inner != null)
 					return inner;
 			}
