@@ -41,7 +41,7 @@ namespace pridaLia.iTOrganize
 
 			this.AcceptButton = this.btnContinue;
 			this.ClientSize = new System.Drawing.Size(400, 115);
-			this.Controls.AddRange(new Control[] { this.lblDays, this.btnActivate, this.btnContinue });
+			this.Controls.AddRange(new Control[] { this.lblDays, this.btnContinue, this.btnActivate });
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
 			this.MaximizeBox = false;
 			this.MinimizeBox = false;

@@ -201,6 +201,14 @@ namespace pridaLia.iTOrganize {
       listViewLibrary.ListViewItemSorter = lvwColumnSorterLib;
       listViewDir.ListViewItemSorter = lvwColumnSorterDir;
       listViewDirTracks.ListViewItemSorter = lvwColumnSorterDirTracks;
+      // Mono drops the column headers of a list filled while its tab is hidden; laying the lists
+      // out again when a tab is shown brings them back.
+      tabMain.SelectedIndexChanged += delegate {
+        foreach(ListView list in new ListView[] { listViewLibrary, listViewDir, listViewDirTracks }) {
+          list.BeginUpdate();
+          list.EndUpdate();
+        }
+      };
 
       // The trial file is kept beside the settings.
       OrgGlobals.createDirectory(OrgGlobals.programConfigLoc);
@@ -1023,7 +1031,6 @@ namespace pridaLia.iTOrganize {
                   | System.Windows.Forms.AnchorStyles.Right)));
       this.rTBHistory.BulletIndent = 1;
       this.rTBHistory.Cursor = System.Windows.Forms.Cursors.IBeam;
-      this.rTBHistory.Enabled = false;
       this.rTBHistory.Location = new System.Drawing.Point(16, 16);
       this.rTBHistory.Name = "rTBHistory";
       this.rTBHistory.ReadOnly = true;
@@ -1077,6 +1084,8 @@ namespace pridaLia.iTOrganize {
       // Applied after the form has scaled itself to its font, so saved sizes are not scaled again.
       LoadProgramSettings();
       windowSettings = new Rectangle(this.DesktopLocation, this.ClientSize);
+      // The history box gets its window now: Mono drops the colours of text added before it has one.
+      IntPtr historyWindow = rTBHistory.Handle;
       string serial = "";
       Shareware sw = new Shareware(EVAL_DAYS, path);
       
