@@ -226,7 +226,7 @@ namespace iTunesLib
 			while(true)
 			{
 				Thread.Sleep(100);
-				List<object[]> due = new List<object[]>();
+				List<object[]> due;
 				lock(sync)
 				{
 					try

@@ -11,15 +11,9 @@ namespace pridaLia.iTOrganize.Tests
 	/// </summary>
 	public class LibraryTests
 	{
-		private static bool EndsWith(ListViewItem item, string end)
+		internal static bool EndsWith(ListViewItem item, string end)
 		{
 			return item.Text.Replace('\\', '/').EndsWith(end);
-		}
-
-		private static void OpenFolder(Program p, string folder)
-		{
-			p.Get<TabControl>("tabMain").SelectedIndex = (int)Form1.TAB_PAGES.Directories;
-			p.Select("listViewDir", delegate(ListViewItem i) { return EndsWith(i, "/" + folder); });
 		}
 
 		[Fact]
@@ -68,7 +62,7 @@ namespace pridaLia.iTOrganize.Tests
 		{
 			using(Program p = new Program().Start())
 			{
-				OpenFolder(p, "A");
+				p.OpenFolder("A");
 				p.Job(Form1.TAB_PAGES.Directories, "mnuRefresh");
 				ListView dirs = p.Get<ListView>("listViewDir");
 				Assert.Equal(2, dirs.Items.Count);
@@ -106,7 +100,7 @@ namespace pridaLia.iTOrganize.Tests
 				types[0] = ".wav";
 				types[1] = ".mp3";
 				types[3] = ".ogg";
-				OpenFolder(p, "A");
+				p.OpenFolder("A");
 
 				Assert.Equal(new[] { "Alpha", "Beta", "e.wav", "c.mp3" }, p.Column("listViewDirTracks", Form1.TRACK_COLUMNS.Name));
 			}
@@ -139,7 +133,7 @@ namespace pridaLia.iTOrganize.Tests
 		{
 			using(Program p = new Program().Start())
 			{
-				OpenFolder(p, "A");
+				p.OpenFolder("A");
 				p.Select("listViewDirTracks", delegate(ListViewItem i) { return i.SubItems[1].Text == "c.mp3" || i.SubItems[1].Text == "Alpha"; });
 				p.Job(Form1.TAB_PAGES.Directories, "mnuAddFile");
 
@@ -160,7 +154,7 @@ namespace pridaLia.iTOrganize.Tests
 			{
 				p.Select("listViewLibrary", delegate(ListViewItem i) { return i.SubItems[1].Text == "Beta"; });
 				p.Job(Form1.TAB_PAGES.Library, "mnuRemoveTrack");
-				OpenFolder(p, "B");
+				p.OpenFolder("B");
 				p.Select("listViewDirTracks", delegate(ListViewItem i) { return i.SubItems[1].Text == "Delta"; });
 				p.Job(Form1.TAB_PAGES.Directories, "menuItem16");
 
@@ -177,7 +171,7 @@ namespace pridaLia.iTOrganize.Tests
 		{
 			using(Program p = new Program().Start())
 			{
-				OpenFolder(p, "A");
+				p.OpenFolder("A");
 				p.Select("listViewDirTracks", delegate(ListViewItem i) { return i.SubItems[1].Text != "Beta"; });
 				p.Answers.Enqueue("Yes");
 				p.Job(Form1.TAB_PAGES.Directories, "mnuDeleteFile");
@@ -195,7 +189,7 @@ namespace pridaLia.iTOrganize.Tests
 		{
 			using(Program p = new Program().Start())
 			{
-				OpenFolder(p, "A");
+				p.OpenFolder("A");
 				p.Select("listViewDirTracks", delegate(ListViewItem i) { return i.SubItems[1].Text == "Alpha"; });
 				string dragged = p.Form.GetItemText(p.Get<ListView>("listViewDirTracks"));
 				ListView dirs = p.Get<ListView>("listViewDir");
@@ -209,7 +203,7 @@ namespace pridaLia.iTOrganize.Tests
 				Assert.True(File.Exists(p.PathOf("B/a.mp3")) && !File.Exists(p.PathOf("A/a.mp3")));
 				Assert.Contains("B\\a.mp3", File.ReadAllText(p.Library));
 				Assert.Contains("Successfully moved 'Ann-Alpha' from " + p.PathOf("A/a.mp3"), p.History);
-				OpenFolder(p, "B");
+				p.OpenFolder("B");
 				Assert.Equal(new[] { "Delta", "Alpha" }, p.Column("listViewDirTracks", Form1.TRACK_COLUMNS.Name));
 			}
 		}
@@ -219,7 +213,7 @@ namespace pridaLia.iTOrganize.Tests
 		{
 			using(Program p = new Program().Start())
 			{
-				OpenFolder(p, "A");
+				p.OpenFolder("A");
 				p.Answers.Enqueue("Yes");
 				p.Job(Form1.TAB_PAGES.Directories, "mnuRemoveDir");
 
@@ -236,7 +230,7 @@ namespace pridaLia.iTOrganize.Tests
 			using(Program p = new Program().Start())
 			{
 				Directory.CreateDirectory(p.PathOf("A/sub"));
-				OpenFolder(p, "A");
+				p.OpenFolder("A");
 				p.Answers.Enqueue("Yes");
 				p.Answers.Enqueue("Yes");
 				p.Job(Form1.TAB_PAGES.Directories, "mnuDeleteDir");

@@ -31,8 +31,7 @@ namespace pridaLia.iTOrganize.Tests
 				p.Job(Form1.TAB_PAGES.Library, "mnuPrefs");
 				Assert.Equal(Color.Red.ToArgb(), p.Get<ListView>("listViewLibrary").Items[3].BackColor.ToArgb());
 				File.WriteAllText(p.PathOf("A/e.wav"), "");
-				p.Get<TabControl>("tabMain").SelectedIndex = (int)Form1.TAB_PAGES.Directories;
-				p.Select("listViewDir", delegate(ListViewItem i) { return i.Text.EndsWith("A"); });
+				p.OpenFolder("A");
 				Assert.Equal(new[] { "Alpha", "Beta", "e.wav" }, p.Column("listViewDirTracks", Form1.TRACK_COLUMNS.Name));
 
 				p.OnDialog = null;

@@ -120,6 +120,12 @@ namespace pridaLia.iTOrganize.Tests
 			Pump(300);
 		}
 
+		public void OpenFolder(string folder)
+		{
+			Get<TabControl>("tabMain").SelectedIndex = (int)Form1.TAB_PAGES.Directories;
+			Select("listViewDir", delegate(ListViewItem i) { return LibraryTests.EndsWith(i, "/" + folder); });
+		}
+
 		public List<string> Column(string list, Form1.TRACK_COLUMNS column)
 		{
 			List<string> texts = new List<string>();
