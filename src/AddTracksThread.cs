@@ -10,7 +10,7 @@ namespace pridaLia.iTOrganize
 	/// </summary>
 	public class AddTracksThread
 	{
-		private ListView listViewFocus;
+		private ListViewItem[] selectedItems;
 		private IWaitCallback callback;
 		
 		private iTunes itunes;
@@ -22,7 +22,9 @@ namespace pridaLia.iTOrganize
 		{
 			itunes = it;
 			callback = cb;
-			listViewFocus = lv;
+			// The selection is copied here, on the form's thread, for the worker to read
+			selectedItems = new ListViewItem[lv.SelectedItems.Count];
+			lv.SelectedItems.CopyTo(selectedItems, 0);
 			libChanged = lc;
 			core = cr;
 			mainForm = form;
@@ -52,13 +54,13 @@ namespace pridaLia.iTOrganize
 				callback.SetText("Adding Selected Tracks");
 				// Update progress bar for tracks selected, set to zero
 				// programmatically
-				callback.SetRange(0, listViewFocus.SelectedItems.Count);
-				for (int i = 0; i < listViewFocus.SelectedItems.Count; i++)
+				callback.SetRange(0, selectedItems.Length);
+				for (int i = 0; i < selectedItems.Length; i++)
 				{
-					string oldPath = ((ListViewItem)listViewFocus.SelectedItems[i]).SubItems[12].Text;
+					string oldPath = selectedItems[i].SubItems[12].Text;
 					string[] origPath = oldPath.Split(seps);
 					string origDir = String.Join("\\", origPath, 0, origPath.Length - 1);
-					if (((ListViewItem)listViewFocus.SelectedItems[i]).SubItems[6].Text != "ITTrackKindMissing")
+					if (selectedItems[i].SubItems[6].Text != "ITTrackKindMissing")
 					{
 						detailedHistory.Append(",*Could not add '" + origPath[origPath.Length - 1] + "' because it already exists in iTunes");
 						errors = true;

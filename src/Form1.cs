@@ -1420,8 +1420,8 @@ namespace pridaLia.iTOrganize {
         DirectoryInfo di = new DirectoryInfo(dirInfo.dirLocation);
         // The file types are read until the first empty or null entry, or 100 entries at most. "*"
         // plus an empty or null entry has length 1 and stops the scan. A type of ".mp3" becomes
-        // the pattern "*.mp3".
-        for(int j = 0; j < 100; j++) {
+        // the pattern "*.mp3". A folder gone from disk has no missing files to list.
+        for(int j = 0; j < 100 && di.Exists; j++) {
           String fileType = "*" + prefoptions.searchFileTypes[j];
 
           if(fileType.Length <= 1) {
@@ -1863,13 +1863,14 @@ namespace pridaLia.iTOrganize {
     private void listViewDirTracks_MouseMove(object sender, System.Windows.Forms.MouseEventArgs e) {
       if(lvTracks_mdown != true)
         return;
-      if(e.Button == System.Windows.Forms.MouseButtons.Right)
+      if(e.Button != System.Windows.Forms.MouseButtons.Left)
         return;
       string str = GetItemText(listViewDirTracks);
       if(str == "")
         return;
       // A drag starts on the first mouse move while the left button is held. The right button is
-      // skipped so the context menu still works. Moves during the drag start no second one.
+      // skipped so the context menu still works, and so is a move with no button held. Moves
+      // during the drag start no second one.
       lvTracks_mdown = false;
       listViewDirTracks.DoDragDrop(str, DragDropEffects.Move | DragDropEffects.Copy);
     }
@@ -1950,6 +1951,9 @@ namespace pridaLia.iTOrganize {
       progress.ShowDialog();
     }
     private void mnuExplore_Click(object sender, EventArgs e) {
+      // With nothing selected there is no folder to open.
+      if(listViewLibrary.SelectedItems.Count == 0)
+        return;
       char[] delimiter = { '\\', '/' };
       // The location is split on either slash and the last part is dropped to get the folder. The
       // dead-track text has no slash, so it passes through whole and is caught by the check below.
@@ -1987,6 +1991,8 @@ namespace pridaLia.iTOrganize {
       }
     }    
     private void mnuExploreDir_Click(object sender, System.EventArgs e) {
+      if(listViewDir.SelectedItems.Count == 0)
+        return;
       Process.Start(listViewDir.SelectedItems[0].Text);
     }
     private void mnuDeleteDir_Click(object sender, System.EventArgs e) {
@@ -2114,10 +2120,12 @@ namespace pridaLia.iTOrganize {
       }
 
       // Manage Saved Status Bar Text when changing to/from Dirs
-      if(tabMain.SelectedIndex != (int)TAB_PAGES.Directories && statusBar1.Panels[0].Text != "Please check the History tab.") {
+      // Only a text other than "Ready." is saved, so moving between the other tabs keeps it, and
+      // the history alert stays until the History tab is shown.
+      if(tabMain.SelectedIndex != (int)TAB_PAGES.Directories && statusBar1.Panels[0].Text != "Please check the History tab." && statusBar1.Panels[0].Text != "Ready.") {
         selectedDirInformationSaved = statusBar1.Panels[0].Text;
         statusBar1.Panels[0].Text = "Ready.";
-      } else {
+      } else if(tabMain.SelectedIndex == (int)TAB_PAGES.Directories) {
         statusBar1.Panels[0].Text = selectedDirInformationSaved;
       }
     }

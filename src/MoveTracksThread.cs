@@ -96,8 +96,23 @@ namespace pridaLia.iTOrganize
 						{
 							// after getting the track info , remove it from directory
 							directorySourceInfo.trkInfo.RemoveAt(trackSourceNum);
-							// move the file
-							OrgGlobals.moveFile(trackSourceInfo.location, (directoryTarget + "\\" + origPath[origPath.Length - 1]));
+							// move the file; a file that can't be moved goes back into iTunes and its
+							// directory where it was, and the next track is taken
+							try
+							{
+								OrgGlobals.moveFile(trackSourceInfo.location, (directoryTarget + "\\" + origPath[origPath.Length - 1]));
+							}
+							catch (Exception moveError)
+							{
+								directorySourceInfo.trkInfo.Insert(trackSourceNum, trackSourceInfo);
+								detailedHistory.Append(",*Could not move '" + trackSourceInfo.artist + "-" + trackSourceInfo.songName + "': " + moveError.Message);
+								if (!itunes.addSingleTrack(trackSourceInfo.location))
+								{
+									detailedHistory.Append(",*Please manually add this file to iTunes.");
+								}
+								errors = true;
+								continue;
+							}
 
 							string oldLoc = trackSourceInfo.location;
 

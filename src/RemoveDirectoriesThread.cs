@@ -13,7 +13,7 @@ namespace pridaLia.iTOrganize
 	/// </summary>
 	public class RemoveDirectoriesThread
 	{
-		private ListView workingListView;
+		private ListViewItem[] selectedItems;
 		private IWaitCallback callback;
 		private iTOrgCore core;
 		private Form1 mainForm;
@@ -24,7 +24,10 @@ namespace pridaLia.iTOrganize
 		public RemoveDirectoriesThread(iTOrgCore cr, IWaitCallback cb, ListView lv, iTunes it, AutoResetEvent lc, bool deleteDir, Form1 form)
 		{
 			callback = cb;
-			workingListView = lv;
+			// The selection is copied here, on the form's thread, so the selected directories are
+			// fixed for the run.
+			selectedItems = new ListViewItem[lv.SelectedItems.Count];
+			lv.SelectedItems.CopyTo(selectedItems, 0);
 			core = cr;
 			libChanged = lc;
 			itunes = it;
@@ -39,9 +42,7 @@ namespace pridaLia.iTOrganize
 
 		private void removeDirectoriesThread(object status)
 		{
-			// Taken once before the loop, so the count of selected directories is fixed for the
-			// run.
-			int selCount = workingListView.SelectedItems.Count;
+			int selCount = selectedItems.Length;
 			StringBuilder histInfo = new StringBuilder();
 			bool updateErr = false;
 			DateTime curTime = DateTime.Now;
@@ -54,7 +55,7 @@ namespace pridaLia.iTOrganize
 				callback.SetText("Deleting Selected Directories");
 				for (int i = 0; i < selCount; i++)
 				{
-					string dirName = workingListView.SelectedItems[i].Text;
+					string dirName = selectedItems[i].Text;
 					int ndx = core.FindDirectory(dirName);
 					directoryInfo di = core.GetDirectory(ndx);
 					int count = di.trkInfo.Count;
@@ -65,11 +66,10 @@ namespace pridaLia.iTOrganize
 					for (int v = count-1; v >= 0; v--)
 					{
 						trackInfo ti = (trackInfo)di.trkInfo[v];
-						// The track leaves the directory list even when iTunes refuses to remove
-						// it.
-						di.trkInfo.RemoveAt(v);
 						if (itunes.removeSingleTrack(ti.songName, ti.location))
 						{
+							// The track leaves the directory list only once iTunes removed it.
+							di.trkInfo.RemoveAt(v);
 							histInfo.Append(",'" + ti.artist + "-" + ti.songName + "' successfully removed ");
 							histInfo.Append("from iTunes.");
 							if (delete)

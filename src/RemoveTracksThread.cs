@@ -13,7 +13,7 @@ namespace pridaLia.iTOrganize
 	/// </summary>
 	public class RemoveTracksThread
 	{
-		private ListView listViewFocus;
+		private ListViewItem[] selectedItems;
 		private IWaitCallback callback;
 		private iTunes itunes;
 		private AutoResetEvent libChanged;
@@ -26,7 +26,9 @@ namespace pridaLia.iTOrganize
 		{
 			itunes = it;
 			callback = cb;
-			listViewFocus = lv;
+			// The selection is copied here, on the form's thread, for the worker to read
+			selectedItems = new ListViewItem[lv.SelectedItems.Count];
+			lv.SelectedItems.CopyTo(selectedItems, 0);
 			libChanged = lc;
 			core = cr;
 			delete = deleteFiles;
@@ -57,12 +59,12 @@ namespace pridaLia.iTOrganize
 				{
 					callback.SetText("Removing Selected Tracks");
 				}
-				callback.SetRange(0, listViewFocus.SelectedItems.Count);
-				for (int i = 0; i < listViewFocus.SelectedItems.Count; i++)
+				callback.SetRange(0, selectedItems.Length);
+				for (int i = 0; i < selectedItems.Length; i++)
 				{
 					// Subitem 12 holds the track path; its parent folder is found by dropping the
 					// last segment.
-					string str = listViewFocus.SelectedItems[i].SubItems[12].Text;
+					string str = selectedItems[i].SubItems[12].Text;
 					string[] split = str.Split(seps);
 					string directory;
 					if (split.Length > 1)
@@ -85,9 +87,6 @@ namespace pridaLia.iTOrganize
 						trackInfo ti = (trackInfo)di.trkInfo[trackNdx];
 						if (callback.IsAborting)
 							throw new UserStoppedThreadException();
-						// The track leaves the directory list before iTunes is asked, so it is
-						// dropped even if that call fails.
-						di.trkInfo.RemoveAt(trackNdx);
 						if (delete)
 						{
 							callback.SetText("Deleting track " + ti.songName);
@@ -96,8 +95,11 @@ namespace pridaLia.iTOrganize
 						{
 							callback.SetText("Removing track " + ti.songName);
 						}
-						if (itunes.removeSingleTrack(ti.songName, ti.location))
+						bool removed = itunes.removeSingleTrack(ti.songName, ti.location);
+						if (removed)
 						{
+							// The track leaves the directory list only once iTunes removed it.
+							di.trkInfo.RemoveAt(trackNdx);
 							histInfo.Append(",'" + ti.artist + "-" + ti.songName + "' successfully removed ");
 							histInfo.Append("from iTunes.");
 						}
@@ -108,14 +110,14 @@ namespace pridaLia.iTOrganize
 							updateErr = true;
 						}
 						// A track whose kind is "ITTrackKindMissing" has no file, so deletion is
-						// skipped and logged as an error.
-						if (delete && listViewFocus.SelectedItems[i].SubItems[6].Text != "ITTrackKindMissing")
+						// skipped and logged as an error. A track iTunes kept keeps its file.
+						if (delete && removed && selectedItems[i].SubItems[6].Text != "ITTrackKindMissing")
 						{
 							OrgGlobals.deleteFile(ti.location);
 							histInfo.Append(",'" + ti.artist + "-" + ti.songName + "' successfully deleted ");
 							histInfo.Append("from " + ti.location);
 						}
-						else if (delete)
+						else if (delete && removed)
 						{
 							histInfo.Append(",*Could not delete '" + ti.artist + "-" + ti.songName);
 							histInfo.Append("' because it does not exist.");
@@ -123,20 +125,20 @@ namespace pridaLia.iTOrganize
 						}
 						if (callback.IsAborting)
 							throw new UserStoppedThreadException();
-						// Steps to the zero-based index, so the bar stops one short of the range.
-						callback.StepTo(i);
+						// Steps to the count of tracks done, so the bar ends at the full range.
+						callback.StepTo(i + 1);
 					}
 					else
 					{
 						// Subitem 1 names the track in the history text.
-						if (listViewFocus.SelectedItems[i].SubItems[6].Text == "ITTrackKindMissing")
+						if (selectedItems[i].SubItems[6].Text == "ITTrackKindMissing")
 						{
-							histInfo.Append(",*Could not remove " + listViewFocus.SelectedItems[i].SubItems[1].Text +
+							histInfo.Append(",*Could not remove " + selectedItems[i].SubItems[1].Text +
 								" because it does not exist in iTunes.");
 						}
 						else
 						{
-							histInfo.Append(",*Could not find " + listViewFocus.SelectedItems[i].SubItems[1].Text + " please re-load your iTunes library.");
+							histInfo.Append(",*Could not find " + selectedItems[i].SubItems[1].Text + " please re-load your iTunes library.");
 						}
 						updateErr = true;
 					}

@@ -78,8 +78,8 @@ namespace pridaLia.iTOrganize
 			{
 			}
 			// Runs after the catch, so stats post and updates end even if the rebuild threw; the
-			// average uses integer division.
-			mainFrm.PostLibraryStats(libCount, dirMiss, dirCount, libCount / dirCount);
+			// average uses integer division, and is 0 when no directory was counted.
+			mainFrm.PostLibraryStats(libCount, dirMiss, dirCount, dirCount == 0 ? 0 : libCount / dirCount);
 			mainFrm.EndUpdate(Form1.LISTVIEWS.Library);
 			mainFrm.EndUpdate(Form1.LISTVIEWS.Directory);
 		}

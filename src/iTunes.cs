@@ -619,27 +619,35 @@ namespace pridaLia.iTOrganize
 			}//end if deletedChange
 			else
 			{
-				//just verify that the track actually exists in expensive search
-				iTunesLib.IITObject obj = iTunesApp.GetITObjectByID(sID, pID, tID, dID);
-
-				//verify track and tracks database ids are intact to make sure that the IITObject
-				//item passed to us from database is a track and not a playlist or source.
-				if(obj.trackID != 0 && obj.TrackDatabaseID != 0)
+				// A track deleted since the change, or a connection already closed, throws here;
+				// such a change is no valid track.
+				try
 				{
-					// obj.Index is 1-based, matching the Tracks collection.
-					iTunesLib.IITTrack trk = iTunesApp.LibraryPlaylist.Tracks[obj.Index];
-					
-					if(trk.Kind == ITTrackKind.ITTrackKindFile)
+					//just verify that the track actually exists in expensive search
+					iTunesLib.IITObject obj = iTunesApp.GetITObjectByID(sID, pID, tID, dID);
+
+					//verify track and tracks database ids are intact to make sure that the IITObject
+					//item passed to us from database is a track and not a playlist or source.
+					if(obj.trackID != 0 && obj.TrackDatabaseID != 0)
 					{
-						iTunesLib.IITFileOrCDTrack fTrk = (iTunesLib.IITFileOrCDTrack)trk;
+						// obj.Index is 1-based, matching the Tracks collection.
+						iTunesLib.IITTrack trk = iTunesApp.LibraryPlaylist.Tracks[obj.Index];
+					
+						if(trk.Kind == ITTrackKind.ITTrackKindFile)
+						{
+							iTunesLib.IITFileOrCDTrack fTrk = (iTunesLib.IITFileOrCDTrack)trk;
 
-						//Verify that the file exists on the device to verify track is valid and not 
-						//removed. Meaning the were multiple changes to the event against the same track
-						if(fTrk.Location != null)
-							IsValidTrack = OrgGlobals.fileExists(fTrk.Location);
-					}//end if trk is a file track
+							//Verify that the file exists on the device to verify track is valid and not 
+							//removed. Meaning the were multiple changes to the event against the same track
+							if(fTrk.Location != null)
+								IsValidTrack = OrgGlobals.fileExists(fTrk.Location);
+						}//end if trk is a file track
 
-				}//end if track is valid
+					}//end if track is valid
+				}//end try
+				catch(System.Exception)
+				{
+				}//end catch exception
 			}//end else
 
 			// A deleted change cannot be looked up in iTunes, so only nonzero ids are checked for

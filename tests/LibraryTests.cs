@@ -189,8 +189,9 @@ namespace pridaLia.iTOrganize.Tests
 		{
 			using(Program p = new Program().Start())
 			{
+				File.WriteAllText(p.PathOf("B/b.mp3"), "");
 				p.OpenFolder("A");
-				p.Select("listViewDirTracks", delegate(ListViewItem i) { return i.SubItems[1].Text == "Alpha"; });
+				p.Select("listViewDirTracks", delegate(ListViewItem i) { return i.SubItems[1].Text != "c.mp3"; });
 				string dragged = p.Form.GetItemText(p.Get<ListView>("listViewDirTracks"));
 				ListView dirs = p.Get<ListView>("listViewDir");
 				ListViewItem target = dirs.Items[EndsWith(dirs.Items[0], "/B") ? 0 : 1];
@@ -203,8 +204,12 @@ namespace pridaLia.iTOrganize.Tests
 				Assert.True(File.Exists(p.PathOf("B/a.mp3")) && !File.Exists(p.PathOf("A/a.mp3")));
 				Assert.Contains("B\\a.mp3", File.ReadAllText(p.Library));
 				Assert.Contains("Successfully moved 'Ann-Alpha' from " + p.PathOf("A/a.mp3"), p.History);
+				Assert.Equal(Color.Red, p.HistoryColor("Could not move 'Bob-Beta'"));
+				Assert.Contains(p.PathOf("A/b.mp3"), File.ReadAllText(p.Library));
 				p.OpenFolder("B");
-				Assert.Equal(new[] { "Delta", "Alpha" }, p.Column("listViewDirTracks", Form1.TRACK_COLUMNS.Name));
+				Assert.Equal(new[] { "Delta", "Alpha", "b.mp3" }, p.Column("listViewDirTracks", Form1.TRACK_COLUMNS.Name));
+				p.OpenFolder("A");
+				Assert.Equal(new[] { "Beta", "c.mp3" }, p.Column("listViewDirTracks", Form1.TRACK_COLUMNS.Name));
 			}
 		}
 
@@ -221,6 +226,16 @@ namespace pridaLia.iTOrganize.Tests
 				Assert.Equal(1, p.Get<ListView>("listViewDir").Items.Count);
 				Assert.True(File.Exists(p.PathOf("A/a.mp3")));
 				Assert.Contains("successfully removed.", p.History);
+
+				// A track iTunes no longer has can't be removed, so its folder stays
+				p.Answers.Enqueue("No");
+				File.WriteAllText(p.Library, p.Line("A/gone.mp3", "Gone", "Gil"));
+				p.PumpUntil(delegate { return p.Answers.Count == 0; });
+				p.OpenFolder("B");
+				p.Answers.Enqueue("Yes");
+				p.Job(Form1.TAB_PAGES.Directories, "mnuRemoveDir");
+				Assert.Contains(" could not be removed because not all tracks were removed.", p.History);
+				Assert.Equal(1, p.Get<ListView>("listViewDir").Items.Count);
 			}
 		}
 

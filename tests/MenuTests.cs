@@ -46,6 +46,17 @@ namespace pridaLia.iTOrganize.Tests
 		}
 
 		[Fact]
+		public void OpenInExplorerWithNothingSelectedDoesNothing()
+		{
+			using(Program p = new Program().Start())
+			{
+				p.Click("mnuExplore");
+				p.Click("mnuExploreDir");
+				Assert.False(p.Form.IsDisposed);
+			}
+		}
+
+		[Fact]
 		public void HelpShowsTheHelpFileOrSaysItIsMissing()
 		{
 			string helpFile = OrgGlobals.helpFileLocation;
