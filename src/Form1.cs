@@ -1351,10 +1351,8 @@ namespace pridaLia.iTOrganize {
     ///////////////////////////////////////////////////////////////////////////////////////
 
     private void listViewDir_SelectedIndexChanged(object sender, System.EventArgs e) {
-      SortByLocationClass locationComp1 = new SortByLocationClass();
-      CompareByLocationClass locationComp2 = new CompareByLocationClass();
-      CompareByTrackLocation locationComp3 = new CompareByTrackLocation();
-      SortByTrackLocation locationComp4 = new SortByTrackLocation();
+      CompareByTrackLocation cByLocation = new CompareByTrackLocation();
+      SortByTrackLocation sByLocation = new SortByTrackLocation();
 
       int nTrackCount = 0;
       int nTrackCountiTunes = 0;
@@ -1415,13 +1413,13 @@ namespace pridaLia.iTOrganize {
         }
         
         // Add Missing Tracks
-        dirInfo.trkInfo.Sort(locationComp4);
+        dirInfo.trkInfo.Sort(sByLocation);
 
         DirectoryInfo di = new DirectoryInfo(dirInfo.dirLocation);
         // The file types are read until the first empty or null entry, or 100 entries at most. "*"
         // plus an empty or null entry has length 1 and stops the scan. A type of ".mp3" becomes
         // the pattern "*.mp3". A folder gone from disk has no missing files to list.
-        for(int j = 0; j < 100 && di.Exists; j++) {
+        for(int j = 0; j < OrgGlobals.SIZE_OF_SEARCH_ARRAY && di.Exists; j++) {
           String fileType = "*" + prefoptions.searchFileTypes[j];
 
           if(fileType.Length <= 1) {
@@ -1431,10 +1429,9 @@ namespace pridaLia.iTOrganize {
           foreach(FileInfo fi in di.GetFiles(fileType)) {
             
             //Search to see if file is missing
-            if(dirInfo.trkInfo.BinarySearch(dirInfo.dirLocation + @"\" + fi.Name, locationComp3) < 0) {
+            if(dirInfo.trkInfo.BinarySearch(dirInfo.dirLocation + @"\" + fi.Name, cByLocation) < 0) {
               ListViewItem lVI = new ListViewItem();
               lVI.BackColor = prefoptions.MissingTrackColor;
-              trackInfo trackInfo = new trackInfo();
 
               lVI.Text = "Not Available";
               lVI.SubItems.Add(fi.Name);
