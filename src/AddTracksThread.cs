@@ -57,10 +57,10 @@ namespace pridaLia.iTOrganize
 				callback.SetRange(0, selectedItems.Length);
 				for (int i = 0; i < selectedItems.Length; i++)
 				{
-					string oldPath = selectedItems[i].SubItems[12].Text;
+					string oldPath = selectedItems[i].SubItems[(int)Form1.TRACK_COLUMNS.Location].Text;
 					string[] origPath = oldPath.Split(seps);
 					string origDir = String.Join("\\", origPath, 0, origPath.Length - 1);
-					if (selectedItems[i].SubItems[6].Text != "ITTrackKindMissing")
+					if (selectedItems[i].SubItems[(int)Form1.TRACK_COLUMNS.Kind].Text != "ITTrackKindMissing")
 					{
 						detailedHistory.Append(",*Could not add '" + origPath[origPath.Length - 1] + "' because it already exists in iTunes");
 						errors = true;

@@ -26,7 +26,7 @@ namespace pridaLia.iTOrganize {
     public enum LISTVIEWS { Library = 0, Directory, DirectoryTracks, History };
     /// <summary>
     /// The order must match the column order in both track lists and the SubItems.Add order.
-    /// Location, index 12, is read by GetItemText and mnuExplore_Click.
+    /// Location, index 12, is read by GetItemText, mnuExplore_Click and the worker threads.
     /// </summary>
     public enum TRACK_COLUMNS { TrackID = 0, Name, Artist, DateAdded, Time, Format, Kind, Album, Size, PlayCount, BitRate, Genre, Location };
 
@@ -216,7 +216,7 @@ namespace pridaLia.iTOrganize {
       path = OrgGlobals.programConfigLoc + "iTOrganize.dat";
       settings = new Settings(OrgGlobals.programConfig);
 
-      iTOrg = new iTOrganize(updateLV[0], this, new iTunesLibChangedHandler(iTunesLibChangedEventHandler));
+      iTOrg = new iTOrganize(updateLV[(int)EVENT_TYPES.Lib_Changed], this, new iTunesLibChangedHandler(iTunesLibChangedEventHandler));
     }
 
     protected override void Dispose(bool disposing) {
@@ -1462,9 +1462,9 @@ namespace pridaLia.iTOrganize {
       Cursor.Current = Cursors.Default;
     }
     private void mnuRefresh_Click(object sender, System.EventArgs e) {
-      // Index 0 of updateLV is the refresh request. It is also set after a colour change and after
+      // Lib_Changed is the refresh request. It is also set after a colour change and after
       // a directory is added.
-      updateLV[0].Set();
+      updateLV[(int)EVENT_TYPES.Lib_Changed].Set();
     }
     private void mnuLoadLib_Click(object sender, System.EventArgs e) {
 
@@ -1503,7 +1503,7 @@ namespace pridaLia.iTOrganize {
 
       // Perform the sort with these new sort options.
       this.listViewLibrary.Sort();
-      updateLV[1].Set();
+      updateLV[(int)EVENT_TYPES.Update_Listview].Set();
     }
     private void listViewDir_ColumnClick(object sender, ColumnClickEventArgs e) {
       // Determine if clicked column is already the column that is being sorted.
@@ -1522,7 +1522,7 @@ namespace pridaLia.iTOrganize {
 
       // Perform the sort with these new sort options.
       this.listViewDir.Sort();
-      updateLV[1].Set();
+      updateLV[(int)EVENT_TYPES.Update_Listview].Set();
     }
     private void listViewDirTracks_ColumnClick(object sender, ColumnClickEventArgs e) {
       // Determine if clicked column is already the column that is being sorted.
@@ -1541,7 +1541,7 @@ namespace pridaLia.iTOrganize {
 
       // Perform the sort with these new sort options.
       this.listViewDirTracks.Sort();
-      updateLV[1].Set();
+      updateLV[(int)EVENT_TYPES.Update_Listview].Set();
     }
     private void mnuHelp_Click(object sender, System.EventArgs e) {
       if(File.Exists(OrgGlobals.helpFileLocation)) {
@@ -1639,7 +1639,7 @@ namespace pridaLia.iTOrganize {
         prefoptions.RowIndicatorColor = dialogPref.PrefOptions.RowIndicatorColor;
                
         if(colorChanged) {
-          updateLV[0].Set();
+          updateLV[(int)EVENT_TYPES.Lib_Changed].Set();
           // Dead and row colours are set on each item when the lists are filled, so a change needs
           // a full refresh. Missing-track rows are built when a directory is selected, so a change
           // to that colour only needs the status-bar swatches repainted.
@@ -1983,7 +1983,7 @@ namespace pridaLia.iTOrganize {
            // The leading comma makes the first part empty, so a blank line comes before the entry
            // in the history.
            AddHistoryInfo(", Added '" + folderBrowserDialog1.SelectedPath + "' to the directory listing.", false);
-           updateLV[0].Set();
+           updateLV[(int)EVENT_TYPES.Lib_Changed].Set();
         }
       }
     }    

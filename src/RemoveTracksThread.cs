@@ -62,9 +62,9 @@ namespace pridaLia.iTOrganize
 				callback.SetRange(0, selectedItems.Length);
 				for (int i = 0; i < selectedItems.Length; i++)
 				{
-					// Subitem 12 holds the track path; its parent folder is found by dropping the
-					// last segment.
-					string str = selectedItems[i].SubItems[12].Text;
+					// The Location subitem holds the track path; its parent folder is found by
+					// dropping the last segment.
+					string str = selectedItems[i].SubItems[(int)Form1.TRACK_COLUMNS.Location].Text;
 					string[] split = str.Split(seps);
 					string directory;
 					if (split.Length > 1)
@@ -111,7 +111,7 @@ namespace pridaLia.iTOrganize
 						}
 						// A track whose kind is "ITTrackKindMissing" has no file, so deletion is
 						// skipped and logged as an error. A track iTunes kept keeps its file.
-						if (delete && removed && selectedItems[i].SubItems[6].Text != "ITTrackKindMissing")
+						if (delete && removed && selectedItems[i].SubItems[(int)Form1.TRACK_COLUMNS.Kind].Text != "ITTrackKindMissing")
 						{
 							OrgGlobals.deleteFile(ti.location);
 							histInfo.Append(",'" + ti.artist + "-" + ti.songName + "' successfully deleted ");
@@ -130,15 +130,15 @@ namespace pridaLia.iTOrganize
 					}
 					else
 					{
-						// Subitem 1 names the track in the history text.
-						if (selectedItems[i].SubItems[6].Text == "ITTrackKindMissing")
+						// The Name subitem names the track in the history text.
+						if (selectedItems[i].SubItems[(int)Form1.TRACK_COLUMNS.Kind].Text == "ITTrackKindMissing")
 						{
-							histInfo.Append(",*Could not remove " + selectedItems[i].SubItems[1].Text +
+							histInfo.Append(",*Could not remove " + selectedItems[i].SubItems[(int)Form1.TRACK_COLUMNS.Name].Text +
 								" because it does not exist in iTunes.");
 						}
 						else
 						{
-							histInfo.Append(",*Could not find " + selectedItems[i].SubItems[1].Text + " please re-load your iTunes library.");
+							histInfo.Append(",*Could not find " + selectedItems[i].SubItems[(int)Form1.TRACK_COLUMNS.Name].Text + " please re-load your iTunes library.");
 						}
 						updateErr = true;
 					}

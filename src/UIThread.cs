@@ -26,10 +26,10 @@ namespace pridaLia.iTOrganize
 		{
 			while(true)
 			{
-				// Only index 0 triggers a rebuild; any other signalled event just resumes the
+				// Only Lib_Changed triggers a rebuild; any other signalled event just resumes the
 				// wait.
 				int handle = WaitHandle.WaitAny(events);
-				if (handle == 0)
+				if (handle == (int)Form1.EVENT_TYPES.Lib_Changed)
 					LibraryChanged();
 			}
 		}
