@@ -1874,9 +1874,9 @@ namespace pridaLia.iTOrganize {
     private void listViewDir_DragDrop(object sender, System.Windows.Forms.DragEventArgs e) {
       string tracks = e.Data.GetData(DataFormats.Text).ToString();
 
-      ListViewItem target = new ListViewItem();
+      ListViewItem target;
       // The drop point comes from the cursor position. A drop on empty space moves nothing.
-      Point point = listViewDir.PointToClient(new Point(Cursor.Position.X, Cursor.Position.Y));
+      Point point = listViewDir.PointToClient(Cursor.Position);
       target = listViewDir.GetItemAt(point.X, point.Y);
 
       if(target != null) {

@@ -115,10 +115,10 @@ namespace pridaLia.iTOrganize
 		public static bool fileExists(string filePath)
 		{
 			//create a FileInfo object from the file
-			FileInfo lastDeleted = new FileInfo(filePath);
+			FileInfo fInfo = new FileInfo(filePath);
 
 			//check if the file exists
-			if(lastDeleted.Exists)			
+			if(fInfo.Exists)			
 				return true;
 
 			//file does not exists

@@ -677,9 +677,6 @@ namespace pridaLia.iTOrganize
 				//sort the local changed list by track id
 				localChangedList.Sort(eSortByID);
 
-				//Search for the location of the track based on track id
-				localChangedList.BinarySearch(tID, eCompByID);
-
 				//search the local changed list
 				if((trackLocation = localChangedList.BinarySearch(tID, eCompByID)) >= 0)
 				{
